@@ -174,6 +174,40 @@ namespace SelbeZa {
 			}
 		}
 
+		/// <summary>
+		/// MMC MECHANISM STATUS (0xBD) で光学ドライブのトレイが開いているかを調べる。
+		/// メディアが無くても判定できる。
+		/// </summary>
+		public unsafe static bool IsTrayOpened(this DriveInfo drive) {
+			const byte MECHANISM_STATUS = 0xBD;
+			const int reply_length = 8;
+
+			using (SafeFileHandle safeHandle = Open(drive, accessWrite: true)) {
+				byte* reply = stackalloc byte[reply_length];
+				SCSI_PASS_THROUGH_DIRECT sptd = new SCSI_PASS_THROUGH_DIRECT();
+				sptd.Length = (ushort)Marshal.SizeOf(typeof(SCSI_PASS_THROUGH_DIRECT));
+				sptd.CdbLength = 12;
+				sptd.DataIn = IOControl.SCSI_IOCTL_DATA_IN;
+				sptd.DataTransferLength = reply_length;
+				sptd.TimeOutValue = 10;
+				sptd.DataBuffer = reply;
+				sptd.Cdb[0] = MECHANISM_STATUS;
+				sptd.Cdb[8] = 0;				//Allocation Length (MSB)
+				sptd.Cdb[9] = reply_length;		//Allocation Length (LSB)
+
+				uint returned;
+				if (!IOControl.DeviceIoControl(safeHandle.DangerousGetHandle(), IOControl.IOCTL_SCSI_PASS_THROUGH_DIRECT,
+							&sptd, sptd.Length,
+							&sptd, sptd.Length,
+							out returned, IntPtr.Zero)) {
+					throw new Win32Exception(Marshal.GetLastWin32Error());
+				}
+
+				//応答バイト1のビット4 (0x10) がトレイオープン
+				return (reply[1] & 0x10) != 0;
+			}
+		}
+
 		public static void Load(this DriveInfo drive) {
 			using (SafeFileHandle safeHandle = Open(drive, false)) {
 				if (!IOControl.IOCtl(safeHandle.DangerousGetHandle(), IOControl.IOCTL_STORAGE_LOAD_MEDIA)) {

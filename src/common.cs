@@ -164,7 +164,9 @@ namespace SelbeZa {
                 // Each pass widens the tail by one character. The break keeps Substring from
                 // getting a negative start once the whole string is digits.
                 int i = 1;
-                while (int_str_judge(str.Substring(str.Length - i), ref ret) > 0) {
+                int renban = 0;
+                while (int_str_judge(str.Substring(str.Length - i), ref renban) > 0) {
+                    ret = renban;
                     i++;
                     if (i > str.Length) {
                         break;

@@ -613,12 +613,6 @@ namespace SelbeZa
                     {
                         reflect_proc(e);
                     }
-                    mouseListner.Cursor = defaultCursor;
-                }
-
-                if ((realtime_flg) && (e.Button == MouseButtons.Left))
-                {
-                    reflect_proc(e);
                 }
             }
 

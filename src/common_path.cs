@@ -1153,7 +1153,7 @@ namespace SelbeZa
             int sep_pos = path.LastIndexOf(Path.DirectorySeparatorChar, now_path.Length - 1);
 
             if (sep_pos != -1)
-                return path.Substring(0, sep_pos - 1);
+                return path.Substring(0, sep_pos);
 
             return null;
         }
@@ -1202,7 +1202,7 @@ namespace SelbeZa
                 string file_name = get_file_name(path_work);
                 if (file_name == "..")
                 {
-                    string path_tail = path_str.Substring(path_work.Length - 1);
+                    string path_tail = path_str.Substring(path_work.Length);
                     string prev_path = path_prev_level(path_str, path_work.Substring(0, path_work.Length - 3));
                     path_str = common_dir_add(prev_path, path_tail);
                     path_work = prev_path;
@@ -1210,7 +1210,7 @@ namespace SelbeZa
                 else
                 if (file_name == ".")
                 {
-                    string path_tail = path_str.Substring(path_work.Length - 1);
+                    string path_tail = path_str.Substring(path_work.Length);
                     string prev_path = path_prev_level(path_str, path_work);
                     path_str = common_dir_add(prev_path, path_tail);
                     path_work = prev_path;

@@ -714,6 +714,7 @@ namespace SelbeZa
                         }
 
                         cBase_info = null;
+                        cBase_Data = null;
                     }
 
                     foreach (Contorol_Setting info in control_setting)
