@@ -1,0 +1,143 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using Xunit;
+
+namespace SelbeZa.Tests
+{
+    public class SaveTests
+    {
+        private readonly Form form = new Form { Name = "Form1" };
+        private readonly TextBox text = new TextBox { Name = "text1" };
+        private readonly CheckBox check = new CheckBox { Name = "check1", Text = "Auto" };
+        private readonly RadioButton radio = new RadioButton { Name = "radio1" };
+        private readonly NumericUpDown number = new NumericUpDown { Name = "num1", Maximum = 100 };
+        private readonly ComboBox combo = new ComboBox { Name = "combo1" };
+        private readonly ListBox list = new ListBox { Name = "list1" };
+        private readonly ListView view = new ListView { Name = "view1", View = View.Details };
+
+        public SaveTests()
+        {
+            common_save.Clear();
+            combo.Items.AddRange(new object[] { "A", "B", "C" });
+            view.Columns.Add("name");
+            view.Columns.Add("size");
+            form.Controls.AddRange(new Control[] { text, check, radio, number, combo, list, view });
+        }
+
+        private void register()
+        {
+            foreach (Control c in new Control[] { text, check, radio, number, combo, list, view })
+            {
+                common_save.set_control_setting(c);
+            }
+        }
+
+        [Fact]
+        public void Registered_controls_and_extra_values_come_back_after_save_and_load()
+        {
+            using (var dir = new TempDir())
+            {
+                string path = dir.File("setting.txt");
+                text.Text = "hello = world";
+                check.Checked = true;
+                radio.Checked = true;
+                number.Value = 42;
+                combo.SelectedItem = "B";
+                list.Items.AddRange(new object[] { "one", "two" });
+                view.Items.Add(new ListViewItem(new[] { "a.txt", "1 KB" }) { Checked = true });
+                register();
+                common_save.set_ather_setting("Extra.value", "v1", "extra");
+                Assert.True(common_save.save_proc(path, null, null, false, dir.File("temp")), common_save.err_msg);
+
+                text.Text = string.Empty;
+                check.Checked = radio.Checked = false;
+                number.Value = 0;
+                combo.SelectedIndex = -1;
+                list.Items.Clear();
+                view.Items.Clear();
+                register();
+                Encoding read_encode = null;
+                float ver = 0, format_ver = 0;
+                string check_time = null;
+                Assert.True(common_save.load_header(ref path, null, ref read_encode, ref ver, ref check_time, ref format_ver, false));
+                Assert.True(common_save.load_setthing(path, read_encode), common_save.err_msg);
+
+                Assert.Equal("hello = world", text.Text);
+                Assert.True(check.Checked);
+                Assert.True(radio.Checked);
+                Assert.Equal(42, number.Value);
+                Assert.Equal("B", combo.SelectedItem);
+                Assert.Equal(new[] { "one", "two" }, list.Items.Cast<string>());
+                Assert.Equal("a.txt|1 KB", string.Join("|", view.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text)));
+                Assert.True(view.Items[0].Checked);
+                Assert.Equal(new List<string> { "v1" }, common_save.get_ather_setting("Extra.value"));
+                common_save.Clear();
+            }
+        }
+
+        [Fact]
+        public void Save_over_an_existing_file_keeps_the_old_one_and_removes_the_temporary_folder()
+        {
+            using (var dir = new TempDir())
+            {
+                string path = dir.File("setting.txt"), temp = dir.File("temp");
+                text.Text = "first";
+                register();
+                Assert.True(common_save.save_proc(path, null, null, false, temp));
+                text.Text = "second";
+                register();
+                Assert.True(common_save.save_proc(path, null, null, false, temp));
+
+                Assert.Contains("Form1.text1 = first", File.ReadAllLines(path + "_old"));
+                Assert.Contains("Form1.text1 = second", File.ReadAllLines(path));
+                Assert.False(Directory.Exists(temp));
+            }
+        }
+
+        [Fact]
+        public void Update_rewrites_registered_values_and_copies_the_other_lines()
+        {
+            using (var dir = new TempDir())
+            {
+                string path = dir.File("setting.txt"), temp = dir.File("temp");
+                common_save.set_ather_setting("A", "a1", "a");
+                common_save.set_ather_setting("B", "b1", "b");
+                common_save.set_ather_setting("Other.x", "keepme", "other form");
+                Assert.True(common_save.save_proc(path, null, null, false, temp));
+
+                common_save.set_ather_setting("A", "a2", "a");
+                Assert.True(common_save.update_proc(path, null, temp), common_save.err_msg);
+
+                string[] lines = File.ReadAllLines(path);
+                Assert.Contains("A = a2", lines);
+                Assert.Contains("B = b1", lines);
+                Assert.Contains("Other.x = keepme", lines);
+                Assert.DoesNotContain("A = a1", lines);
+            }
+        }
+
+        [Fact]
+        public void Save_refuses_equal_main_and_sub_separators()
+        {
+            using (var dir = new TempDir())
+            {
+                common_save.main_para_sep = "|";
+                try
+                {
+                    register();
+                    Assert.False(common_save.save_proc(dir.File("setting.txt"), null, null, false, dir.File("temp")));
+                    Assert.Contains("セパレータがメインとサブで同じ", common_save.err_msg);
+                    Assert.False(File.Exists(dir.File("setting.txt")));
+                }
+                finally
+                {
+                    common_save.main_para_sep = ">";
+                    common_save.Clear();
+                }
+            }
+        }
+    }
+}
