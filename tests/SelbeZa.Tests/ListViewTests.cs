@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -109,6 +110,34 @@ namespace SelbeZa.Tests
             rows("b", "", "c", "x", "a", "");
             comparer = new common_ListView.ListViewItemComparer(1, SortOrder.Ascending, Mode.String_priority) { Priority_Column = 1 };
             Assert.Equal(new[] { "c", "a", "b" }, sorted(comparer, 0));
+        }
+
+        [Fact]
+        public void Bottom_row_icons_and_early_check_events()
+        {
+            view.Height = 60;
+            for (int i = 0; i < 10; i++)
+            {
+                rows("row" + i, "");
+            }
+            ListViewItem bottom = common_ListView.GetBottomListViewItem(view);
+            Assert.InRange(bottom.Index, 0, 8);
+            Assert.True(bottom.Position.Y + 16 <= view.ClientSize.Height);
+            Assert.True(view.Items[bottom.Index + 1].Position.Y + 16 > view.ClientSize.Height);
+
+            var images = new ImageList();
+            Assert.True(common_ListView.icon_add(view, images, new Bitmap(16, 16), "row3", 0));
+            Assert.Equal(0, view.Items[3].ImageIndex);
+            Assert.False(common_ListView.icon_add(view, images, new Bitmap(16, 16), "none", 0));
+
+            int events = 0;
+            var checks = new common_ListView.ListViewEx { CheckBoxes = true };
+            checks.ItemChecked += (s, e) => events++;
+            checks.Items.Add("early").Checked = true;
+            Assert.Equal(0, events);
+            form.Controls.Add(checks);
+            checks.Items[0].Checked = false;
+            Assert.Equal(1, events);
         }
     }
 }

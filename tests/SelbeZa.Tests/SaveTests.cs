@@ -139,5 +139,30 @@ namespace SelbeZa.Tests
                 }
             }
         }
+
+        [Fact]
+        public void A_file_cut_short_falls_back_to_its_backup()
+        {
+            using (var dir = new TempDir())
+            {
+                string path = dir.File("setting.txt"), temp = dir.File("temp");
+                for (int i = 0; i < 2; i++)
+                {
+                    register();
+                    Assert.True(common_save.save_proc(path, null, null, false, temp));
+                }
+                File.WriteAllLines(path, File.ReadAllLines(path).Where(l => l != "$CONF_END$"));
+
+                string read_path = path;
+                Encoding read_encode = null;
+                float ver = 0, format_ver = 0;
+                string check_time = null;
+                Assert.True(common_save.load_header(ref read_path, null, ref read_encode, ref ver, ref check_time, ref format_ver, false));
+                Assert.Equal(path + "_old", read_path);
+                File.Delete(read_path);
+                Assert.False(common_save.load_header(ref path, null, ref read_encode, ref ver, ref check_time, ref format_ver, false));
+                Assert.Contains("最後まで読み込めませんでした", common_save.err_msg);
+            }
+        }
     }
 }

@@ -40,6 +40,16 @@ namespace SelbeZa.Tests
                 Assert.True(JALSAZO_Version.reg_get(tool, version, ref date, ref count, ref unused));
                 Assert.Equal(1, count);
 
+                // Once the runs reach the limit, the next run is refused and the check reports it.
+                JALSAZO_Version.init_proc(root.Root, tool, version, string.Empty, string.Empty, release, 1, 15, true, true, string.Empty);
+                using (var boxes = new MessageBoxAnswerer(DialogResult.OK))
+                {
+                    Assert.False(JALSAZO_Version.un_auth_exec_check());
+                    Assert.Contains(boxes.Shown, s => s.Contains("既定の実行回数に達しました"));
+                }
+                Assert.Equal(8, JALSAZO_Version.authentication_proc(1.00f) & (8 | 128));
+                JALSAZO_Version.init_proc(root.Root, tool, version, string.Empty, string.Empty, release, 100, 15, true, true, string.Empty);
+
                 using (JALSAZO_Version dialog = open(root))
                 {
                     Assert.NotNull(dialog.Icon);
