@@ -8,20 +8,20 @@ namespace SelbeZa {
 
 	internal static class DriveInfoEjectLoadExtensions {
 
-		private static readonly IntPtr INVALID_HANDLE_VALUE = new IntPtr(-1);
+		internal static readonly IntPtr INVALID_HANDLE_VALUE = new IntPtr(-1);
 
 		private const uint GENERIC_READ = 0x80000000;
 
 		private const uint GENERIC_WRITE = 0x40000000;
 
-		private const uint FILE_SHARE_READ = 0x00000001;
+		internal const uint FILE_SHARE_READ = 0x00000001;
 
-		private const uint FILE_SHARE_WRITE = 0x00000002;
+		internal const uint FILE_SHARE_WRITE = 0x00000002;
 
-		private const uint OPEN_EXISTING = 3;
+		internal const uint OPEN_EXISTING = 3;
 
 		[DllImport("kernel32", SetLastError = true, CharSet = CharSet.Auto)]
-		private static extern IntPtr CreateFile(
+		internal static extern IntPtr CreateFile(
 			string lpFIleName,
 			uint dwDesiredAccess,
 			uint dwShareMode,
