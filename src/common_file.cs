@@ -79,7 +79,7 @@ namespace SelbeZa
                 {
                     if (backup_flg)
                     {
-                        File.Copy(dest, dest + common.backup_extension, true);
+                        file_backup(dest, new Backup_Param());
                     }
                     File.Delete(dest);
                 }
