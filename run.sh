@@ -10,9 +10,9 @@ XUNIT_CONSOLE=$NUGET_DIR/xunit.runner.console/2.9.3/tools/net48/xunit.console.ex
 SERVER_PID=
 
 install_missing() {
-    if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null; then
+    if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! dpkg -s fonts-vlgothic >/dev/null 2>&1; then
         apt-get update
-        DEBIAN_FRONTEND=noninteractive apt-get install -y mono-devel xvfb xauth libgdiplus
+        DEBIAN_FRONTEND=noninteractive apt-get install -y mono-devel xvfb xauth libgdiplus fonts-vlgothic
     fi
 }
 

@@ -69,8 +69,17 @@ namespace SelbeZa.Example
             Button up = new Button { Text = "上へ", Location = new Point(420, 55) };
             Button down = new Button { Text = "下へ", Location = new Point(420, 85) };
             Button ver = new Button { Text = "バージョン", Location = new Point(420, 180) };
-            up.Click += (s, e) => common_log.log_output(1, "上へ：" + common_ListView.listView_order_up(listView1), true);
-            down.Click += (s, e) => common_log.log_output(1, "下へ：" + common_ListView.listView_order_down(listView1), true);
+            // 並べ替え後は挿入のたびに並べ直されるため、移動の前に外す（次の列クリックで再設定）
+            up.Click += (s, e) =>
+            {
+                listView1.ListViewItemSorter = null;
+                common_log.log_output(1, "上へ：" + common_ListView.listView_order_up(listView1), true);
+            };
+            down.Click += (s, e) =>
+            {
+                listView1.ListViewItemSorter = null;
+                common_log.log_output(1, "下へ：" + common_ListView.listView_order_down(listView1), true);
+            };
             ver.Click += (s, e) =>
             {
                 common_log.log_output(1, "バージョン画面", true);

@@ -283,10 +283,10 @@ namespace SelbeZa
                 // bottom one.
                 if ((l_view.LargeImageList != null) && (l_view_item.Position.Y + l_view.LargeImageList.ImageSize.Height) > l_view.ClientSize.Height)
                 {
-                    // If the first item already overflows, it is returned anyway.
-                    if (i == 0)
+                    // If the first shown item already overflows, it is returned anyway.
+                    if (i == l_view.TopItem.Index)
                     {
-                        return l_view.Items[0];
+                        return l_view.Items[i];
                     }
                     else
                     {
@@ -296,9 +296,9 @@ namespace SelbeZa
                 }
                 else if ((l_view.LargeImageList == null) && (l_view_item.Position.Y + 16) > l_view.ClientSize.Height)
                 {
-                    if (i == 0)
+                    if (i == l_view.TopItem.Index)
                     {
-                        return l_view.Items[0];
+                        return l_view.Items[i];
                     }
                     else
                     {

@@ -75,7 +75,7 @@ namespace SelbeZa
         {
             try
             {
-                if (File.Exists(dest))
+                if (File.Exists(dest) && File.Exists(src))
                 {
                     if (backup_flg)
                     {

@@ -153,6 +153,7 @@ namespace SelbeZa
                 try
                 {
                     log_writer.Close();
+                    blRet = true;
                 }
                 catch
                 {

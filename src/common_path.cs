@@ -1196,24 +1196,31 @@ namespace SelbeZa
                 path_str = path_str.Substring(0, 2) + Path.DirectorySeparatorChar + path_str.Substring(2);
             }
 
+            // Walks from the last part up; after each removal it starts again from the end. A ".."
+            // removes only a name before it, so a leading ".." stays.
             string path_work = path_str;
-            while (null != (path_work = path_prev_level(path_str, path_work)))
+            while (!string.IsNullOrEmpty(path_work))
             {
                 string file_name = get_file_name(path_work);
-                if (file_name == "..")
+                string prev_name = get_file_name(path_prev_level(path_str, path_work));
+                if ((file_name == "..") && !string.IsNullOrEmpty(prev_name) && (prev_name != ".") && (prev_name != ".."))
                 {
-                    string path_tail = path_str.Substring(path_work.Length);
+                    string path_tail = path_str.Substring(path_work.Length).TrimStart(Path.DirectorySeparatorChar);
                     string prev_path = path_prev_level(path_str, path_work.Substring(0, path_work.Length - 3));
                     path_str = common_dir_add(prev_path, path_tail);
-                    path_work = prev_path;
+                    path_work = path_str;
                 }
                 else
                 if (file_name == ".")
                 {
-                    string path_tail = path_str.Substring(path_work.Length);
+                    string path_tail = path_str.Substring(path_work.Length).TrimStart(Path.DirectorySeparatorChar);
                     string prev_path = path_prev_level(path_str, path_work);
                     path_str = common_dir_add(prev_path, path_tail);
-                    path_work = prev_path;
+                    path_work = path_str;
+                }
+                else
+                {
+                    path_work = path_prev_level(path_str, path_work);
                 }
             }
             return path_str;

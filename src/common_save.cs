@@ -315,8 +315,9 @@ namespace SelbeZa
 
             // In append mode the existing file is copied to the temporary file and appended to, so
             // the header is not written again. The copied end marker stays in the middle, with a
-            // new one at the end.
-            if (add_mode_flg && File.Exists(path))
+            // new one at the end. When nothing was copied, a new file with its header is written.
+            add_mode_flg = add_mode_flg && File.Exists(path);
+            if (add_mode_flg)
             {
                 try
                 {
@@ -325,6 +326,7 @@ namespace SelbeZa
                 catch (Exception ex)
                 {
                     err_msg += "設定を追加時に設定ファイルのコピーに失敗しましたが、新規設定ファイルとして継続しました。（" + ex.Message + "）\n";
+                    add_mode_flg = false;
                 }
             }
 
@@ -1127,6 +1129,7 @@ namespace SelbeZa
                                 err_msg = set_str 
                                           + "バックアップ「" + common_path.get_file_name(old_path) + "」が存在しますが、バージョンが確認できませんでした。\n"
                                           + "旧バージョンの設定ファイルであれば、ファイル名を変更して最後起動してみてください。\n";
+                                ret = false;
                             }
                         }
                         else
@@ -1185,13 +1188,13 @@ namespace SelbeZa
 
                         string kind = string.Empty;
                         string param = string.Empty;
-                        // comment_str keeps the last non-empty "//" line, which becomes the
-                        // comment of any unregistered name read after it.
+                        // comment_str keeps the text of the last non-empty "//" line, which
+                        // becomes the comment of any unregistered name read after it.
                         if (!get_kind_and_param(para_str, ref kind, ref param, ref comment, ref file_end_flg))
                         {
                             if (!string.IsNullOrEmpty(comment))
                             {
-                                comment_str = comment;
+                                comment_str = comment.Trim().Substring(comment_char.Trim().Length).Trim();
                             }
                             continue;
                         }

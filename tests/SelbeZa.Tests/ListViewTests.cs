@@ -139,5 +139,17 @@ namespace SelbeZa.Tests
             checks.Items[0].Checked = false;
             Assert.Equal(1, events);
         }
+
+        [Fact]
+        public void Bottom_row_of_a_scrolled_list_is_the_first_shown_row_when_it_overflows()
+        {
+            view.Size = new Size(200, 30);
+            for (int i = 0; i < 10; i++)
+            {
+                rows("row" + i, "");
+            }
+            view.TopItem = view.Items[9];
+            Assert.Equal("row9", common_ListView.GetBottomListViewItem(view).Text);
+        }
     }
 }

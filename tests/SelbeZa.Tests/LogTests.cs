@@ -34,6 +34,17 @@ namespace SelbeZa.Tests
         }
 
         [Fact]
+        public void End_is_true_only_when_a_log_was_open()
+        {
+            using (var dir = new TempDir())
+            {
+                common_log.log_start(common_log.log_start_kind.start, dir.File("tool.log"));
+                Assert.True(common_log.log_end());
+                Assert.False(common_log.log_end());
+            }
+        }
+
+        [Fact]
         public void Change_closes_the_old_file_with_its_marker_and_opens_the_new_one()
         {
             using (var dir = new TempDir())
@@ -91,6 +102,20 @@ namespace SelbeZa.Tests
                 Assert.Contains("first", File.ReadAllLines(log + "_old"));
                 Assert.Contains("second", File.ReadAllLines(log + "_old1"));
                 Assert.Contains("third", File.ReadAllLines(log));
+            }
+        }
+
+        [Fact]
+        public void Move_of_a_missing_file_fails_and_keeps_the_destination()
+        {
+            using (var dir = new TempDir())
+            {
+                string dest = dir.File("dest.txt");
+                File.WriteAllText(dest, "kept");
+                bool move_err = false;
+                Assert.False(common_file.file_rename(dir.File("missing.txt"), dest, true, ref move_err));
+                Assert.True(move_err);
+                Assert.Equal("kept", File.ReadAllText(dest));
             }
         }
     }

@@ -19,6 +19,17 @@ namespace SelbeZa.Tests
         }
 
         [Fact]
+        public void Clean_resolves_a_last_dot_dot_and_chains_and_keeps_a_leading_one()
+        {
+            Assert.Equal("dir1", common_path.path_clean("dir1/dir2/../"));
+            Assert.Equal("dir1/f.txt", common_path.path_clean("dir1/a/../b/../f.txt"));
+            Assert.Equal("dir1/f.txt", common_path.path_clean("dir1/dir2/./../f.txt"));
+            Assert.False(common_path.path_equals("dir1/a/b/../../f.txt", "dir1/a/b/f.txt"));
+            Assert.Equal("../f.txt", common_path.path_clean("../f.txt"));
+            Assert.Equal("dir1/a/f.txt", common_path.path_clean("dir1/a/f.txt"));
+        }
+
+        [Fact]
         public void Common_folder_is_found_added_and_removed()
         {
             Assert.Equal("dir1/a/", common_path.get_common_dir(new List<string> { "dir1/a/x.txt", "dir1/a/b/y.txt" }, true));

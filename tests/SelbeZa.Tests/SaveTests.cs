@@ -120,6 +120,36 @@ namespace SelbeZa.Tests
         }
 
         [Fact]
+        public void Extra_value_comment_stays_the_same_through_load_and_save()
+        {
+            using (var dir = new TempDir())
+            {
+                string path = dir.File("setting.txt"), temp = dir.File("temp");
+                common_save.set_ather_setting("Other.x", "v", "my note");
+                Assert.True(common_save.save_proc(path, null, null, false, temp));
+                Assert.True(common_save.load_setthing(path, null));
+                Assert.True(common_save.save_proc(path, null, null, false, temp));
+
+                string[] lines = File.ReadAllLines(path);
+                Assert.Equal("// my note", lines[System.Array.IndexOf(lines, "Other.x = v") - 1]);
+            }
+        }
+
+        [Fact]
+        public void Append_to_a_new_file_writes_the_header()
+        {
+            using (var dir = new TempDir())
+            {
+                string path = dir.File("setting.txt");
+                common_save.set_ather_setting("A", "a1", "a");
+                Assert.True(common_save.save_proc(path, null, null, true, dir.File("temp")));
+                common_save.set_ather_setting("A", "a2", "a");
+                Assert.True(common_save.update_proc(path, null, dir.File("temp")), common_save.err_msg);
+                Assert.Contains("A = a2", File.ReadAllLines(path));
+            }
+        }
+
+        [Fact]
         public void Save_refuses_equal_main_and_sub_separators()
         {
             using (var dir = new TempDir())
@@ -159,7 +189,14 @@ namespace SelbeZa.Tests
                 string check_time = null;
                 Assert.True(common_save.load_header(ref read_path, null, ref read_encode, ref ver, ref check_time, ref format_ver, false));
                 Assert.Equal(path + "_old", read_path);
-                File.Delete(read_path);
+
+                // A backup of an older format is not taken for the damaged file.
+                File.WriteAllLines(read_path, File.ReadAllLines(read_path).Select(l => l.StartsWith("$SETTING_FORMAT_VER$") ? "$SETTING_FORMAT_VER$ = 3.00" : l));
+                read_path = path;
+                Assert.False(common_save.load_header(ref read_path, null, ref read_encode, ref ver, ref check_time, ref format_ver, false));
+                Assert.Equal(path, read_path);
+                Assert.Contains("バージョンが確認できませんでした", common_save.err_msg);
+                File.Delete(path + "_old");
                 Assert.False(common_save.load_header(ref path, null, ref read_encode, ref ver, ref check_time, ref format_ver, false));
                 Assert.Contains("最後まで読み込めませんでした", common_save.err_msg);
             }
