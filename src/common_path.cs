@@ -1202,11 +1202,12 @@ namespace SelbeZa
             while (!string.IsNullOrEmpty(path_work))
             {
                 string file_name = get_file_name(path_work);
-                string prev_name = get_file_name(path_prev_level(path_str, path_work));
+                string prev_path = path_prev_level(path_str, path_work);
+                string prev_name = get_file_name(prev_path);
                 if ((file_name == "..") && !string.IsNullOrEmpty(prev_name) && (prev_name != ".") && (prev_name != ".."))
                 {
                     string path_tail = path_str.Substring(path_work.Length).TrimStart(Path.DirectorySeparatorChar);
-                    string prev_path = path_prev_level(path_str, path_work.Substring(0, path_work.Length - 3));
+                    prev_path = path_prev_level(path_str, path_work.Substring(0, path_work.Length - 3));
                     path_str = common_dir_add(prev_path, path_tail);
                     path_work = path_str;
                 }
@@ -1214,13 +1215,12 @@ namespace SelbeZa
                 if (file_name == ".")
                 {
                     string path_tail = path_str.Substring(path_work.Length).TrimStart(Path.DirectorySeparatorChar);
-                    string prev_path = path_prev_level(path_str, path_work);
                     path_str = common_dir_add(prev_path, path_tail);
                     path_work = path_str;
                 }
                 else
                 {
-                    path_work = path_prev_level(path_str, path_work);
+                    path_work = prev_path;
                 }
             }
             return path_str;
