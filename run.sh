@@ -22,12 +22,21 @@ build() {
 }
 
 # The update-server stand-in on a free loopback port; http_proxy points the version dialog at it.
+# Its certificate for tools.example is signed by a CA made for this run, which Mono trusts through
+# a certificate store under XDG_CONFIG_HOME (the registry stays under HOME).
 start_update_server() {
-    local port
+    local port tls
+    tls=$(mktemp -d)
     port=$(python3 -c 'import socket; s = socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])')
-    python3 stubs/update_server.py "$port" stubs/update_data 2>/dev/null &
+    openssl req -x509 -newkey rsa:2048 -nodes -days 2 -subj "/CN=update server stand-in CA" -keyout "$tls/ca.key" -out "$tls/ca.pem" 2>/dev/null
+    openssl req -newkey rsa:2048 -nodes -subj "/CN=tools.example" -keyout "$tls/server.key" -out "$tls/server.csr" 2>/dev/null
+    openssl x509 -req -days 2 -in "$tls/server.csr" -CA "$tls/ca.pem" -CAkey "$tls/ca.key" -CAcreateserial -out "$tls/server.pem" \
+        -extfile <(echo "subjectAltName=DNS:tools.example") 2>/dev/null
+    export XDG_CONFIG_HOME=$tls/config
+    cert-sync --user --quiet "$tls/ca.pem" >/dev/null
+    python3 stubs/update_server.py "$port" stubs/update_data "$tls/server.pem" "$tls/server.key" 2>/dev/null &
     SERVER_PID=$!
-    trap 'kill $SERVER_PID 2>/dev/null || true' EXIT
+    trap 'kill $SERVER_PID 2>/dev/null || true; rm -rf "'"$tls"'"' EXIT
     export http_proxy=http://127.0.0.1:$port
     for _ in $(seq 50); do
         python3 -c "import socket; socket.create_connection(('127.0.0.1', $port), 1)" 2>/dev/null && return

@@ -54,7 +54,7 @@ namespace SelbeZa
         }
         //==================================================//
         //定数
-        private const string download_url = "http://tools.example/download/";
+        private const string download_url = "https://tools.example/download/";
         private const string mail_url = "http://contact.example/form/";
         private const string home_url = "http://tools.example/";
         private const string tool_url = "http://tools.example/pc/pc_tool.html";

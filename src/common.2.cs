@@ -151,7 +151,7 @@ namespace SelbeZa {
         /// 数字以外をすべて除外し、小数点付き数値に変換  起動．や　数字中の , などは全削除
         /// </summary>
         public static float decimal_string_to_float(string src) {
-            System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex("[^0-9|.]");
+            System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex("[^0-9.]");
             float result = 0;
 
             try {
@@ -177,16 +177,17 @@ namespace SelbeZa {
         /// 2数値のdouble型をint型に変換して、最大公約数にて比率を出力
         /// </summary>
         public static bool ratio_double_to_int(double double_x, double double_y, out int int_x, out int int_y) {
-            int mul = 1;
+            long mul = 1;
 
             // Both values are scaled by 1, 10, 100 and so on until both are whole, then returned
-            // as scaled. For example, (1.5, 2) gives (15, 20).
+            // as scaled, or until either passes the int range. For example, (1.5, 2) gives
+            // (15, 20).
             while (true) {
                 long long_x, long_y;
                 long_x = (long)(double_x * mul);
                 long_y = (long)(double_y * mul);
 
-                if (long_x > int.MaxValue && long_y > int.MaxValue) {
+                if (long_x > int.MaxValue || long_y > int.MaxValue) {
                     break;
                 }
 
@@ -319,7 +320,7 @@ namespace SelbeZa {
 
             if (hankaku_change_flg) {
                 try {
-                    result = hankaku_change(result, hankaku_setthing);
+                    result = hankaku_change(result, hankaku_setthing) ?? string.Empty;
                 } catch {
                     return null;
                 }
@@ -339,6 +340,11 @@ namespace SelbeZa {
                         return null;
                     }
                 }
+                // An empty pattern, or one made only of '*', would search for an empty string,
+                // which IndexOf always finds at 0, so the loops below could never end.
+                if (string.IsNullOrEmpty(set_str) || (set_str.Replace(common.wild_card, "").Length == 0)) {
+                    continue;
+                }
                 if (lower_change_flg) {
                     set_str = set_str.ToLower();
                 }
@@ -352,9 +358,9 @@ namespace SelbeZa {
                     if (hit_index == 0) {
                         set_str = set_str.Substring(2);
                         while ((idx_buf = result.IndexOf(set_str)) != -1) {
-                            // Drops the text up to and including the first character of the hit,
-                            // repeating until set_str no longer occurs.
-                            result = result.Substring(idx_buf + 1);
+                            // Drops the text up to and including the hit, repeating until set_str
+                            // no longer occurs.
+                            result = result.Substring(idx_buf + set_str.Length);
                         }
                     } else {
                         set_str = set_str.Substring(0, hit_index);
@@ -420,8 +426,8 @@ namespace SelbeZa {
                     return null;
                 }
                 // hankaku_change returns an empty string when change_setting is not a valid regex,
-                // and the result is empty in that case.
-                if(result == string.Empty) {
+                // and null for empty input; the result is empty in both cases.
+                if(string.IsNullOrEmpty(result)) {
                     return string.Empty;
                 }
             }
@@ -460,7 +466,7 @@ namespace SelbeZa {
                     if (hit_index == 0) {
                         set_str = set_str.Substring(2);
                         while ((idx_buf = result.IndexOf(set_str)) != -1) {
-                            result = result.Substring(idx_buf + 1);
+                            result = result.Substring(idx_buf + set_str.Length);
                         }
                     } else {
                         set_str = set_str.Substring(0, hit_index);

@@ -104,11 +104,11 @@ namespace SelbeZa
             bool ret = false;
             foreach (ListViewItem item in l_view.SelectedItems)
             {
-                // Top-down order: each selected item moves into the slot above it, and an item at
-                // index 0 stays put.
+                // Top-down order: each selected item moves into the slot above it. An item at index
+                // 0 stays put, and so does one right below a selected item that stayed.
                 int index = item.Index;
 
-                if (index > 0)
+                if ((index > 0) && !l_view.Items[index - 1].Selected)
                 {
                     // Selected items at 2 and 3 end at 1 and 2, so a selected block keeps its
                     // shape.
@@ -131,13 +131,14 @@ namespace SelbeZa
         {
             bool ret = false;
             // Bottom-up so the lowest selected item moves first and the one above can then move
-            // into the freed slot; the item at the last index never moves.
+            // into the freed slot; the item at the last index never moves, nor does one right
+            // above a selected item that stayed.
             for (int n = l_view.SelectedItems.Count; n > 0; n--)
             {
                 ListViewItem item = l_view.SelectedItems[n - 1];
                 int index = item.Index;
 
-                if (index < l_view.Items.Count - 1)
+                if ((index < l_view.Items.Count - 1) && !l_view.Items[index + 1].Selected)
                 {
                     l_view.Items.Remove(item);
                     l_view.Items.Insert(index + 1, item);

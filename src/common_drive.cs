@@ -166,11 +166,10 @@ namespace SelbeZa
                     string[] drives = Environment.GetLogicalDrives();
                     foreach ( string drive in drives )
                     {
-                        // A drive whose WMI chain cannot be resolved is skipped.
-                        // get_serial_and_partition also gives a null serial on success when no
-                        // Win32_DiskDrive row matches, and serial_num.Trim() would then throw into
-                        // the catch below.
-                        if ( get_serial_and_partition( drive, out serial_num, out part_num ) )
+                        // A drive whose WMI chain cannot be resolved is skipped, and so is one
+                        // whose disk reports no serial (get_serial_and_partition then succeeds
+                        // with a null serial).
+                        if ( get_serial_and_partition( drive, out serial_num, out part_num ) && ( serial_num != null ) )
                         {
                             if ( serial_num.Trim() == id.Trim() )
                             {
@@ -1157,7 +1156,7 @@ namespace SelbeZa
         public static bool same_drive_partition_check( string src_path, string dest_path, out bool same_drive, out bool same_partition )
         {
             // Returns false when either path cannot be resolved; the two flags are then both
-            // false. Two drives whose serials are both null count as the same drive.
+            // false. Two drives whose serials are both null do not count as the same drive.
             bool ret = false;
             same_partition = false;
             same_drive     = false;
@@ -1167,7 +1166,7 @@ namespace SelbeZa
                 if ( get_serial_and_partition( dest_path, out string dest_serial, out string dest_part ) )
                 {
                     ret = true;
-                    if ( src_serial == dest_serial )
+                    if ( ( src_serial != null ) && ( src_serial == dest_serial ) )
                     {
                         same_drive = true;
                         if ( src_part == dest_part )
@@ -1431,6 +1430,7 @@ namespace SelbeZa
                             message = "ドライブ" + "「" + drive_info.Name + "」" + "にメディアが入っておりません。";
                             MessageBox.Show
                                 ( message, disptype, MessageBoxButtons.OK );
+                            yes = false;
                         }
                         break;
 

@@ -223,6 +223,9 @@ namespace SelbeZa
             /// <summary>フックのハンドル</summary>
             private IntPtr hHook = IntPtr.Zero;
 
+            /// <summary>フック中のデリゲート（フック中にガベージコレクションで回収されないよう保持）</summary>
+            private HOOKPROC hookProc;
+
             /// <summary>カスタムボタンテキスト設定変数</summary>
             public CustomButtonText ButtonText { get; set; }
 
@@ -311,7 +314,8 @@ namespace SelbeZa
                 // The hook is limited to this thread's id, with no module handle, so only windows
                 // of the calling thread are seen. MessageBox.Show runs on this same thread, so its
                 // dialog is the window whose activation arrives.
-                hHook = SetWindowsHookEx(WH_CBT, new HOOKPROC(HookProc), IntPtr.Zero, GetCurrentThreadId());
+                hookProc = new HOOKPROC(HookProc);
+                hHook = SetWindowsHookEx(WH_CBT, hookProc, IntPtr.Zero, GetCurrentThreadId());
             }
 
             /// <summary>

@@ -673,9 +673,8 @@ namespace SelbeZa
                 // every depth; an unreadable folder throws out of this method uncaught.
                 foreach (string file in System.IO.Directory.GetFileSystemEntries(path, "*"))
                 {
-                    // Nested calls omit empty_dir_add and so use the default true; the caller's
-                    // value only applies to folders passed in at the top level.
-                    if (!common_dir_delete_dir_expand(file, del_common_dir, path_list, dir_enable, double_quot_add))
+                    // Nested calls pass the caller's empty_dir_add on to every depth.
+                    if (!common_dir_delete_dir_expand(file, del_common_dir, path_list, dir_enable, double_quot_add, empty_dir_add))
                     {
                         success_flg = false;
                         break;
@@ -723,8 +722,8 @@ namespace SelbeZa
         /// <returns>処理後文字列</returns>
         public static string add_double_quot(string str)
         {
-            // Only the ASCII space and the full-width space are passed as separator chars.
-            char[] sepchar = { ' ', '　' };
+            // The ASCII space, the full-width space and the semicolon are passed as separator chars.
+            char[] sepchar = { ' ', '　', ';' };
             // Text already wrapped in quotes is returned as is, so quoting twice does not double
             // them; a lone quote character also counts as wrapped.
             if (str.EndsWith("\"") && str.StartsWith("\"")) return str;
@@ -1170,6 +1169,9 @@ namespace SelbeZa
 
             string sep_str = Path.DirectorySeparatorChar.ToString();
             string dup_str = sep_str + sep_str;
+            // A network share path ("\\server\share") gets back the separator that the collapsing
+            // below takes from its start.
+            string share_str = path_str.StartsWith(dup_str) ? sep_str : string.Empty;
 
             int counter = 0;
             while (-1 != path_str.IndexOf(dup_str))
@@ -1223,7 +1225,7 @@ namespace SelbeZa
                     path_work = prev_path;
                 }
             }
-            return path_str;
+            return share_str + path_str;
         }
         /// <summary>
         /// パスに書き込みが可能

@@ -68,6 +68,26 @@ namespace SelbeZa.Tests
         }
 
         [Fact]
+        public void Wildcard_removal_takes_a_whole_leading_double_star_hit_and_skips_empty_patterns_and_input()
+        {
+            Assert.Equal("yy", common.wild_str_change(new List<string> { "**ab" }, false, null, false, "xxabyy"));
+            Assert.Equal("yy", common.outsize_str_delete("a b xxabyy", new List<string> { "**ab" }, new[] { ' ' }, false, false, null, string.Empty));
+            Assert.Equal("abc", common.wild_str_change(new List<string> { "**", "*", "" }, false, null, false, "abc"));
+            Assert.Equal(string.Empty, common.wild_str_change(new List<string> { "x" }, true, null, true, string.Empty));
+            Assert.Equal(string.Empty, common.outsize_str_delete(string.Empty, new List<string> { "x" }, new[] { ' ' }, true, true, null, string.Empty));
+        }
+
+        [Fact]
+        public void Ratio_is_scaled_to_whole_numbers_or_refused_past_the_int_range()
+        {
+            int x, y;
+            Assert.True(common.ratio_double_to_int(1.5, 2, out x, out y));
+            Assert.Equal(new[] { 15, 20 }, new[] { x, y });
+            Assert.False(common.ratio_double_to_int(1.0 / 3, 0.5, out x, out y));
+            Assert.Equal(new[] { -1, -1 }, new[] { x, y });
+        }
+
+        [Fact]
         public void Full_width_text_turns_half_width_and_counts_double()
         {
             Assert.Equal("AB12-x", common.hankaku_change("ＡＢ１２－x", null));

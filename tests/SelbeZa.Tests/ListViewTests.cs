@@ -56,6 +56,15 @@ namespace SelbeZa.Tests
             view.SelectedIndices.Clear();
             view.Items[0].Selected = true;
             Assert.False(common_ListView.listView_order_up(view));
+
+            // A selected block at the top or bottom stays as it is.
+            view.Items[1].Selected = true;
+            Assert.False(common_ListView.listView_order_up(view));
+            Assert.Equal(new[] { "a", "b", "c" }, names());
+            view.Items[0].Selected = false;
+            view.Items[2].Selected = true;
+            Assert.False(common_ListView.listView_order_down(view));
+            Assert.Equal(new[] { "a", "b", "c" }, names());
         }
 
         [Fact]

@@ -27,6 +27,7 @@ namespace SelbeZa.Tests
             Assert.False(common_path.path_equals("dir1/a/b/../../f.txt", "dir1/a/b/f.txt"));
             Assert.Equal("../f.txt", common_path.path_clean("../f.txt"));
             Assert.Equal("dir1/a/f.txt", common_path.path_clean("dir1/a/f.txt"));
+            Assert.Equal("//server/share/f.txt", common_path.path_clean("//server/share/dir/../f.txt"));
         }
 
         [Fact]

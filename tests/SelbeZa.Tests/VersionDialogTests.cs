@@ -79,18 +79,17 @@ namespace SelbeZa.Tests
         public void Latest_version_and_download_come_from_the_update_server()
         {
             Assert.False(string.IsNullOrEmpty(Environment.GetEnvironmentVariable("http_proxy")), "run through the test command, which starts the update-server stand-in");
+            // The stand-in serves downloads only over TLS, as the dialog asks for them.
             using (var root = new TempDir())
             using (JALSAZO_Version dialog = open(root))
+            using (var boxes = new MessageBoxAnswerer(DialogResult.Yes, DialogResult.OK))
             {
                 TextBox latest = UI.Find<TextBox>(dialog, "未取得");
                 UI.Find<Button>(dialog, "最新バージョン番号").PerformClick();
                 Assert.Equal("1.10", latest.Text);
 
-                using (var boxes = new MessageBoxAnswerer(DialogResult.Yes, DialogResult.OK))
-                {
-                    UI.Find<Button>(dialog, "最新版ダウンロード").PerformClick();
-                    Assert.Contains(boxes.Shown, s => s.Contains("ダウンロード完了"));
-                }
+                UI.Find<Button>(dialog, "最新版ダウンロード").PerformClick();
+                Assert.Contains(boxes.Shown, s => s.Contains("ダウンロード完了"));
                 string expected = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "stubs", "update_data", tool, tool + "_110.txt"));
                 Assert.Equal(expected, File.ReadAllText(root.File(tool + "_110.txt")));
             }
