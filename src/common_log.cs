@@ -197,8 +197,9 @@ namespace SelbeZa
                         {
                             log_file_backup();
                             // The file is opened with append false, so any earlier content is
-                            // overwritten. That is why it is backed up first.
-                            log_writer = new StreamWriter(Path.GetFullPath(log_file_name), false, log_encode);
+                            // overwritten. That is why it is backed up first. A null encoding
+                            // falls back to Encoding.Default, as in log_start.
+                            log_writer = new StreamWriter(Path.GetFullPath(log_file_name), false, (log_encode == null) ? Encoding.Default : log_encode);
                             blRet = true;
                         }
                         catch

@@ -120,6 +120,7 @@ namespace SelbeZa
                 public string data_name = string.Empty;
                 public List<string> para_list;
                 public string comment_str = string.Empty;
+                public bool execed_flg;
 
                 public Data(string data_name, string param, string comment_str)
                 {
@@ -490,12 +491,13 @@ namespace SelbeZa
                             {
                                 cont_str += sub_para_sep;
                             }
-                            cont_str += item.SubItems[i].Text;
+                            cont_str += param_str_make(item.SubItems[i].Text);
                         }
-                        // Row layout: cells joined by the sub separator, then, each after a main
-                        // separator, the check state (False when check saving is off), the group
-                        // name (empty without a group) and the selection if enabled. For example,
-                        // cells a and b, checked, group g1 and selected give a|b>True>g1>True.
+                        // Row layout: cells (enclosed when they hold a separator) joined by the
+                        // sub separator, then, each after a main separator, the check state (False
+                        // when check saving is off), the group name (empty without a group) and
+                        // the selection if enabled. For example, cells a and b, checked, group g1
+                        // and selected give a|b>True>g1>True.
                         if (info.expansion_2)
                         {
                             cont_str += main_para_sep + item.Checked.ToString();
@@ -554,7 +556,12 @@ namespace SelbeZa
                         writer.WriteLine(comment_char + info.comment_str);
                         cWritten = true;
                     }
-                    writer.WriteLine(info.control_name + para_start_char + cTextBox.Text);
+                    // Each line of a multiline text is written as a line of its own under the same
+                    // name; load_setthing joins consecutive lines again.
+                    foreach (string text_line in cTextBox.Text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None))
+                    {
+                        writer.WriteLine(info.control_name + para_start_char + text_line);
+                    }
                     break;
 
                 case "NumericUpDown":
@@ -585,7 +592,7 @@ namespace SelbeZa
                             {
                                 comb_str += sub_para_sep;
                             }
-                            comb_str += combo;
+                            comb_str += param_str_make(combo);
                         }
                         // Layout is selected item, main separator, then all items joined by the
                         // sub separator. No selection gives an empty first field, since the null
@@ -751,6 +758,7 @@ namespace SelbeZa
                         {
                             cWriter.WriteLine(cBase_Data.data_name + para_start_char + para);
                         }
+                        cBase_Data.execed_flg = true;
                         continue;
                     }
 
@@ -768,6 +776,19 @@ namespace SelbeZa
                     if (false == info.execed_flg)
                     {
                         write_info(cWriter, info, false, true);
+                    }
+                }
+                // Extra values whose names never appeared in the old file are appended too.
+                foreach (Ather_Setting.Data data in ather_setting.items)
+                {
+                    if (false == data.execed_flg)
+                    {
+                        cWriter.WriteLine("");
+                        cWriter.WriteLine(comment_char + data.comment_str);
+                        foreach (string para in data.para_list)
+                        {
+                            cWriter.WriteLine(data.data_name + para_start_char + para);
+                        }
                     }
                 }
 
@@ -811,7 +832,7 @@ namespace SelbeZa
         }
 
         /// <summary>
-        /// Splits at every main separator with no enclosure handling. For example, a&gt;b&gt;&gt;c
+        /// Splits at every main separator outside enclosed values. For example, a&gt;b&gt;&gt;c
         /// gives a, b, "", c. Text without a separator, including an empty one, gives a single
         /// element.
         /// </summary>
@@ -821,7 +842,7 @@ namespace SelbeZa
             for (int cIndex;
                 ;)
             {
-                if (-1 == (cIndex = para_str.IndexOf(main_para_sep)))
+                if (-1 == (cIndex = main_sep_index(para_str)))
                 {
                     break;
                 }
@@ -831,6 +852,36 @@ namespace SelbeZa
             ret_list.Add(para_str);
 
             return ret_list;
+        }
+
+        /// <summary>
+        /// Index of the first main separator outside the values that param_str_make encloses, or
+        /// -1. As in sub_para_get, an enclosed value starts a field: at the start of the text or
+        /// after a separator.
+        /// </summary>
+        private static int main_sep_index(string para_str)
+        {
+            int index = 0;
+            for (;;)
+            {
+                foreach (string enclosing in new string[] { Enclosing_Character_1, Enclosing_Character_2 })
+                {
+                    int close_index;
+                    if ((index == para_str.IndexOf(enclosing, index)) &&
+                        (-1 != (close_index = para_str.IndexOf(enclosing, index + enclosing.Length))))
+                    {
+                        index = close_index + enclosing.Length;
+                        break;
+                    }
+                }
+                int main_index = para_str.IndexOf(main_para_sep, index);
+                int sub_index = para_str.IndexOf(sub_para_sep, index);
+                if ((-1 == sub_index) || ((-1 != main_index) && (main_index < sub_index)))
+                {
+                    return main_index;
+                }
+                index = sub_index + sub_para_sep.Length;
+            }
         }
 
         public static List<string> sub_para_get(string para)
@@ -860,6 +911,16 @@ namespace SelbeZa
                     {
                         ret_list.Add(para.Substring(0, cIndex));
                         para = para.Substring(cIndex + para_sep_char.Length);
+                        // The separator after the closing pair ends the value, and at the end of
+                        // the text no empty value follows.
+                        if (para == string.Empty)
+                        {
+                            return ret_list;
+                        }
+                        if (0 == para.IndexOf(sub_para_sep))
+                        {
+                            para = para.Substring(sub_para_sep.Length);
+                        }
                         continue;
                     }
                     // With no closing pair, the rest of the text becomes the last element and only
@@ -1117,6 +1178,7 @@ namespace SelbeZa
                                     else
                                     {
                                         err_msg += set_str;
+                                        ret = false;
                                     }
                                 }
                                 else
@@ -1182,9 +1244,13 @@ namespace SelbeZa
                     cReader = new StreamReader(path, encode);
 
 
+                    Contorol_Setting prev_info = null;
                     while (0 <= cReader.Peek())
                     {
                         para_str = cReader.ReadLine();
+                        // The control of the line just before, when that line set one.
+                        Contorol_Setting last_info = prev_info;
+                        prev_info = null;
 
                         string kind = string.Empty;
                         string param = string.Empty;
@@ -1247,11 +1313,12 @@ namespace SelbeZa
                         if (null != controlInfo)
                         {
                             // A failing control does not stop reading; only the overall result
-                            // becomes false.
-                            if (!set_control(controlInfo, param))
+                            // becomes false. The same control on consecutive lines adds to it.
+                            if (!set_control(controlInfo, param, controlInfo == last_info))
                             {
                                 ret = false;
                             }
+                            prev_info = controlInfo;
                         }
                         else
                         {
@@ -1386,7 +1453,7 @@ namespace SelbeZa
             return ret;
         }
 
-        private static bool set_control(Contorol_Setting info, string para_str)
+        private static bool set_control(Contorol_Setting info, string para_str, bool add_flg = false)
         {
             bool ret = true;
             Control cont_obj = info.control_obj;
@@ -1407,24 +1474,25 @@ namespace SelbeZa
                         ListBox cBox = (ListBox)cont_obj;
                         foreach (string cTarget in params_list)
                         {
-                            // Items are cast to string, so a list holding other objects throws and
-                            // set_control returns false. The break right after Remove is required
-                            // because the collection may not change while it is being enumerated.
-                            foreach (string item in cBox.Items)
-                            {
-                                if (item.ToLower() == cTarget.ToLower())
-                                {
-                                    cBox.Items.Remove(item);
-                                    break;
-                                }
-                            }
-
                             if (null != para_params_list)
                             {
                                 para_params_list.Clear();
                                 para_params_list = null;
                             }
                             para_params_list = sub_para_get(cTarget);
+
+                            // Items are cast to string, so a list holding other objects throws and
+                            // set_control returns false. The break right after Remove is required
+                            // because the collection may not change while it is being enumerated.
+                            // The item text is compared without the flags after it.
+                            foreach (string item in cBox.Items)
+                            {
+                                if (item.ToLower() == para_params_list[0].ToLower())
+                                {
+                                    cBox.Items.Remove(item);
+                                    break;
+                                }
+                            }
 
                             // sub_para_get always returns at least one element, so index 0 exists.
                             cBox.Items.Add(para_params_list[0]);
@@ -1445,22 +1513,22 @@ namespace SelbeZa
                         CheckedListBox cCBox = (CheckedListBox)cont_obj;
                         foreach (string cTarget in params_list)
                         {
-                            foreach (string item in cCBox.Items)
-                            {
-                                if (item.ToLower() != cTarget.ToLower())
-                                {
-                                    continue;
-                                }
-                                cCBox.Items.Remove(item);
-                                break;
-                            }
-
                             if (null != para_params_list)
                             {
                                 para_params_list.Clear();
                                 para_params_list = null;
                             }
                             para_params_list = sub_para_get(cTarget);
+
+                            foreach (string item in cCBox.Items)
+                            {
+                                if (item.ToLower() != para_params_list[0].ToLower())
+                                {
+                                    continue;
+                                }
+                                cCBox.Items.Remove(item);
+                                break;
+                            }
                             bool checkState = false;
                             if (para_params_list.Count > 1)
                             {
@@ -1578,7 +1646,8 @@ namespace SelbeZa
 
                     case "TextBox":
                         TextBox cText = (TextBox)cont_obj;
-                        cText.Text = para_str;
+                        // add_flg: a further line of a multiline text
+                        cText.Text = add_flg ? (cText.Text + Environment.NewLine + para_str) : para_str;
                         break;
 
                     case "NumericUpDown":

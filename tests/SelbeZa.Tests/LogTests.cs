@@ -63,18 +63,20 @@ namespace SelbeZa.Tests
         }
 
         [Fact]
-        public void Rotation_keeps_the_earlier_lines_in_the_old_file()
+        public void Rotation_keeps_the_earlier_lines_in_the_old_file_also_with_no_encoding_given()
         {
             using (var dir = new TempDir())
+            using (var boxes = new MessageBoxAnswerer())
             {
                 string log = dir.File("tool.log");
-                common_log.log_start(common_log.log_start_kind.start, log);
+                common_log.log_start(common_log.log_start_kind.start, log, null);
                 common_log.log_count_max = 3;
                 for (int i = 1; i <= 4; i++)
                 {
                     common_log.log_output(1, "line" + i);
                 }
                 common_log.log_end();
+                Assert.Empty(boxes.Shown);
 
                 // The log's count runs on across files, so the rotation comes after line2 or line3.
                 string[] old = File.ReadAllLines(log + "_old"), current = File.ReadAllLines(log);

@@ -79,6 +79,44 @@ namespace SelbeZa.Tests
         }
 
         [Fact]
+        public void Values_with_separators_and_line_breaks_come_back_once_when_loaded_over_the_same_items()
+        {
+            using (var dir = new TempDir())
+            {
+                string path = dir.File("setting.txt");
+                var checks = new CheckedListBox { Name = "checks1" };
+                var memo = new TextBox { Name = "memo1", Multiline = true, Text = "line1\r\nline2" };
+                form.Controls.AddRange(new Control[] { checks, memo });
+                list.Items.AddRange(new object[] { "plain", "a>b" });
+                list.SelectedIndex = 1;
+                checks.Items.Add("c|d", true);
+                view.Items.Add(new ListViewItem(new[] { "p|q", "r>s" }));
+                combo.Items.Add("m|n");
+                combo.SelectedItem = "C";
+                for (int i = 0; i < 2; i++)
+                {
+                    common_save.set_control_setting(list, null, null, null, true);
+                    common_save.set_control_setting(combo, null, null, null, true);
+                    foreach (Control c in new Control[] { checks, view, memo })
+                    {
+                        common_save.set_control_setting(c);
+                    }
+                    Assert.True(i == 0 ? common_save.save_proc(path, null, null, false, dir.File("temp")) : common_save.load_setthing(path, null), common_save.err_msg);
+                }
+                common_save.Clear();
+
+                Assert.Equal(new[] { "plain", "a>b" }, list.Items.Cast<string>());
+                Assert.Equal("a>b", list.SelectedItem);
+                Assert.Equal(new[] { "c|d" }, checks.Items.Cast<string>());
+                Assert.True(checks.GetItemChecked(0));
+                Assert.Equal("p|q>r>s", string.Join(">", view.Items.Cast<ListViewItem>().SelectMany(r => r.SubItems.Cast<ListViewItem.ListViewSubItem>()).Select(s => s.Text)));
+                Assert.Equal(new[] { "A", "B", "C", "m|n" }, combo.Items.Cast<string>());
+                Assert.Equal("C", combo.SelectedItem);
+                Assert.Equal(new[] { "line1", "line2" }, memo.Lines);
+            }
+        }
+
+        [Fact]
         public void Save_over_an_existing_file_keeps_the_old_one_and_removes_the_temporary_folder()
         {
             using (var dir = new TempDir())
@@ -109,10 +147,12 @@ namespace SelbeZa.Tests
                 Assert.True(common_save.save_proc(path, null, null, false, temp));
 
                 common_save.set_ather_setting("A", "a2", "a");
+                common_save.set_ather_setting("C", "c1", "new");
                 Assert.True(common_save.update_proc(path, null, temp), common_save.err_msg);
 
                 string[] lines = File.ReadAllLines(path);
                 Assert.Contains("A = a2", lines);
+                Assert.Contains("C = c1", lines);
                 Assert.Contains("B = b1", lines);
                 Assert.Contains("Other.x = keepme", lines);
                 Assert.DoesNotContain("A = a1", lines);
@@ -189,6 +229,14 @@ namespace SelbeZa.Tests
                 string check_time = null;
                 Assert.True(common_save.load_header(ref read_path, null, ref read_encode, ref ver, ref check_time, ref format_ver, false));
                 Assert.Equal(path + "_old", read_path);
+
+                // Asked, the user declines the backup: the damaged file is not taken either.
+                string asked_path = path;
+                using (new MessageBoxAnswerer(DialogResult.Cancel))
+                {
+                    Assert.False(common_save.load_header(ref asked_path, null, ref read_encode, ref ver, ref check_time, ref format_ver, true));
+                }
+                Assert.Equal(path, asked_path);
 
                 // A backup of an older format is not taken for the damaged file.
                 File.WriteAllLines(read_path, File.ReadAllLines(read_path).Select(l => l.StartsWith("$SETTING_FORMAT_VER$") ? "$SETTING_FORMAT_VER$ = 3.00" : l));
