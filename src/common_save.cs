@@ -307,8 +307,8 @@ namespace SelbeZa
                 return false;
             }
 
-            string cDir = common_path.common_dir_add(temporary_dir, common_path.get_file_name(path));
-            if (!common_file.parent_dir_make(cDir))
+            string cTempFile = common_path.common_dir_add(temporary_dir, common_path.get_file_name(path));
+            if (!common_file.parent_dir_make(cTempFile))
             {
                 err_msg += "テンポラリーディレクトリ「" + temporary_dir + "」の生成に失敗しました。\n";
                 return false;
@@ -322,7 +322,7 @@ namespace SelbeZa
             {
                 try
                 {
-                    File.Copy(path, cDir, true);
+                    File.Copy(path, cTempFile, true);
                 }
                 catch (Exception ex)
                 {
@@ -335,7 +335,7 @@ namespace SelbeZa
             {
                 // Everything is written to a same-named file in the temporary folder. The target
                 // is replaced only after the whole file has been written and closed.
-                cWriter = new StreamWriter(cDir, add_mode_flg, encode);
+                cWriter = new StreamWriter(cTempFile, add_mode_flg, encode);
                 if (!add_mode_flg)
                 {
                     cWriter.WriteLine("// this file encode");
@@ -396,10 +396,10 @@ namespace SelbeZa
             if (ret)
             {
                 bool move_err = false;
-                ret = common_file.file_rename(cDir, path, true, ref move_err);
+                ret = common_file.file_rename(cTempFile, path, true, ref move_err);
                 if (!ret)
                 {
-                    err_msg += "生成したファイル「" + cDir + "」の移動に失敗しました。\n";
+                    err_msg += "生成したファイル「" + cTempFile + "」の移動に失敗しました。\n";
                 }
             }
 
@@ -647,8 +647,8 @@ namespace SelbeZa
                 return false;
             }
 
-            string cDir = common_path.common_dir_add(temporary_dir, common_path.get_file_name(path));
-            if (!common_file.parent_dir_make(cDir))
+            string cTempFile = common_path.common_dir_add(temporary_dir, common_path.get_file_name(path));
+            if (!common_file.parent_dir_make(cTempFile))
             {
                 err_msg += "テンポラリーディレクトリ「" + temporary_dir + "」の生成に失敗しました。\n";
                 return false;
@@ -678,7 +678,7 @@ namespace SelbeZa
             try
             {
                 cReader = new StreamReader(cFile, read_encode);
-                cWriter = new StreamWriter(cDir, false, encode);
+                cWriter = new StreamWriter(cTempFile, false, encode);
 
                 // 処理対象情報は同名であり、以下の順位
                 // 最終的にどちらにも無い情報はそのまま登録される
@@ -819,10 +819,10 @@ namespace SelbeZa
             if (ret)
             {
                 bool move_err = false;
-                ret = common_file.file_rename(cDir, path, true, ref move_err);
+                ret = common_file.file_rename(cTempFile, path, true, ref move_err);
                 if (!ret)
                 {
-                    err_msg += "生成したファイル「" + cDir + "」の移動に失敗しました。\n";
+                    err_msg += "生成したファイル「" + cTempFile + "」の移動に失敗しました。\n";
                 }
             }
 
@@ -1157,7 +1157,7 @@ namespace SelbeZa
                     {
                         // set_str is kept locally because the recursive call clears err_msg. The
                         // recursive call can itself fall back to a further "_old" file.
-                        string old_path = path + "_old";
+                        string old_path = path + common.backup_extension;
                         if (File.Exists(old_path))
                         {
                             ret = load_header(ref old_path, encode, ref read_encode, ref ver_float, ref check_time, ref format_ver);
@@ -1333,7 +1333,7 @@ namespace SelbeZa
                     if ((format_ver >= 4.00f) && (!file_end_flg))
                     {
                         string set_str = "設定ファイル「" + common_path.get_file_name(path) + "」が最後まで読み込めませんでした。\n";
-                        string old_path = path + "_old";
+                        string old_path = path + common.backup_extension;
                         if (File.Exists(old_path))
                         {
                             Encoding read_encode = Encoding.Default;
