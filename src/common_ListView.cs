@@ -158,10 +158,10 @@ namespace SelbeZa
         public static bool listView_item_add(ListView l_view, ListViewItem l_item, bool select_flg = true, bool all_select_rel = true)
         {
             // 二重登録チェック
-            foreach (var chk_item in l_view.Items)
+            foreach (ListViewItem chk_item in l_view.Items)
             {
                 // A duplicate returns false before anything is added or the selection is touched.
-                if (((ListViewItem)chk_item).Equals(l_item))
+                if (chk_item.Equals(l_item))
                 {
                     return false;
                 }
@@ -291,8 +291,7 @@ namespace SelbeZa
                     }
                     else
                     {
-                        int tmp = i - 1;
-                        return l_view.Items[tmp];
+                        return l_view.Items[i - 1];
                     }
                 }
                 else if ((l_view.LargeImageList == null) && (l_view_item.Position.Y + 16) > l_view.ClientSize.Height)
@@ -303,8 +302,7 @@ namespace SelbeZa
                     }
                     else
                     {
-                        int tmp = i - 1;
-                        return l_view.Items[tmp];
+                        return l_view.Items[i - 1];
                     }
                 }
             }
@@ -541,7 +539,7 @@ namespace SelbeZa
             public int Compare(object x, object y)
             {
                 // With SortOrder.None every pair compares equal.
-                if ((int)_order == (int)SortOrder.None)
+                if (_order == SortOrder.None)
                 {
                     return 0;
                 }
