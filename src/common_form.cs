@@ -19,7 +19,7 @@ namespace SelbeZa
         public const int control_end_point = 28;
 
         /// <summary>コンボボックス式の区切り値</summary>
-        private static int ComboBox_With_Magnification = 6;
+        private static int ComboBox_Width_Magnification = 6;
 
         /// <summary>プログレスバーのステータス付き情報（他のスレッド間でやり取りする場合に使用）</summary>
         public class ProgressBar_info
@@ -820,11 +820,11 @@ namespace SelbeZa
                             {
                                 // AwayFromZero rounds a half up for positive sizes, so 205×100/200
                                 // = 102.5 becomes 103.
-                                h = (int)Math.Round((double)(((double)w * (double)sizeChangeCtrl.Height)) / (double)sizeChangeCtrl.Width, 0, MidpointRounding.AwayFromZero);
+                                h = (int)Math.Round((double)w * sizeChangeCtrl.Height / sizeChangeCtrl.Width, 0, MidpointRounding.AwayFromZero);
                             }
                             else
                             {
-                                w = (int)Math.Round((double)(((double)h * (double)sizeChangeCtrl.Width)) / (double)sizeChangeCtrl.Height, 0, MidpointRounding.AwayFromZero);
+                                w = (int)Math.Round((double)h * sizeChangeCtrl.Width / sizeChangeCtrl.Height, 0, MidpointRounding.AwayFromZero);
                             }
                             if (this.ext_param.parent_in_range == true)
                             {
@@ -1087,7 +1087,7 @@ namespace SelbeZa
                 }
 
                 // Pixels per key press: 1, or change_ratio with Shift held.
-                int chang_count = size_change_ratio;
+                int change_count = size_change_ratio;
 
                 switch (down_button)
                 {
@@ -1097,7 +1097,7 @@ namespace SelbeZa
                         {
                             // control_move shifts by dest minus src, so going from (0, n) to (0,
                             // 0) moves the control n pixels up.
-                            Point point_1_up = new Point(0, +chang_count);
+                            Point point_1_up = new Point(0, +change_count);
                             Point point_2_up = new Point(0, 0);
                             common_form.control_move(sizeChangeCtrl, point_1_up, point_2_up, ext_param.parent_in_range);
                             // Only arrows are remembered, and only when key moving is enabled.
@@ -1109,7 +1109,7 @@ namespace SelbeZa
                         if ((this.ext_param != null) && (this.ext_param.key_move_enable == true))
                         {
                             Point point_1_down = new Point(0, 0);
-                            Point point_2_down = new Point(0, +chang_count);
+                            Point point_2_down = new Point(0, +change_count);
                             common_form.control_move(sizeChangeCtrl, point_1_down, point_2_down, ext_param.parent_in_range);
                             this.before_down_key = down_button;
                         }
@@ -1118,7 +1118,7 @@ namespace SelbeZa
                     case Keys.Left:
                         if ((this.ext_param != null) && (this.ext_param.key_move_enable == true))
                         {
-                            Point point_1_left = new Point(+chang_count, 0);
+                            Point point_1_left = new Point(+change_count, 0);
                             Point point_2_left = new Point(0, 0);
                             common_form.control_move(sizeChangeCtrl, point_1_left, point_2_left, ext_param.parent_in_range);
                             this.before_down_key = down_button;
@@ -1128,7 +1128,7 @@ namespace SelbeZa
                         if ((this.ext_param != null) && (this.ext_param.key_move_enable == true))
                         {
                             Point point_1_right = new Point(0, 0);
-                            Point point_2_right = new Point(+chang_count, 0);
+                            Point point_2_right = new Point(+change_count, 0);
                             common_form.control_move(sizeChangeCtrl, point_1_right, point_2_right, ext_param.parent_in_range);
                             this.before_down_key = down_button;
                         }
@@ -1159,8 +1159,7 @@ namespace SelbeZa
                     return;
                 }
 
-                Keys key = e.KeyCode;
-                switch (key)
+                switch (e.KeyCode)
                 {
                     case Keys.Left:
                     case Keys.Right:
@@ -1597,10 +1596,10 @@ namespace SelbeZa
         /// <returns></returns>
         public static bool combo_add(ComboBox c_box, string[] list, string select_item, bool duplicate_check = true)
         {
-            List<string> list2 = new List<string>(list);
-            bool ret = combo_add(c_box, list2, select_item, duplicate_check);
-            list2.Clear();
-            list2 = null;
+            List<string> str_list = new List<string>(list);
+            bool ret = combo_add(c_box, str_list, select_item, duplicate_check);
+            str_list.Clear();
+            str_list = null;
 
             return ret;
         }
@@ -1638,7 +1637,7 @@ namespace SelbeZa
                 {
                     // The drop-down width is the largest value returned for any item, existing or
                     // new, so adding items never narrows it.
-                    width = Math.Max(width, common.get_string_width((string)o, ComboBox_With_Magnification, encode_index));
+                    width = Math.Max(width, common.get_string_width((string)o, ComboBox_Width_Magnification, encode_index));
                     o_list.Add((string)o);
                 }
             }
@@ -1656,7 +1655,7 @@ namespace SelbeZa
                     if ((!duplicate_check) || (-1 == o_list.IndexOf(s)))
                     {
                         c_box.Items.Add(s);
-                        width = Math.Max(width, common.get_string_width(s, ComboBox_With_Magnification, encode_index));
+                        width = Math.Max(width, common.get_string_width(s, ComboBox_Width_Magnification, encode_index));
                     }
                     else
                     {
@@ -1991,25 +1990,25 @@ namespace SelbeZa
             {
                 // A ratio below 1 is computed only for a side that exceeds the parent, so the
                 // divisor is larger than the non-negative client size and never zero.
-                w_rat = (double)cnt.Parent.ClientSize.Width / (double)width;
+                w_rat = (double)cnt.Parent.ClientSize.Width / width;
             }
 
             if (cnt.Parent.ClientSize.Height < height)
             {
-                h_rat = (double)cnt.Parent.ClientSize.Height / (double)height;
+                h_rat = (double)cnt.Parent.ClientSize.Height / height;
             }
 
             // The smaller ratio is applied to both sides so both fit. A parent of 300×200 and a
             // request of 600×300 give ratios 0.5 and 0.67, and a result of 300×150.
             if (w_rat < h_rat)
             {
-                correct_width = (int)Math.Round((double)width * w_rat, 0, MidpointRounding.AwayFromZero);
-                correct_height = (int)Math.Round((double)height * w_rat, 0, MidpointRounding.AwayFromZero);
+                correct_width = (int)Math.Round(width * w_rat, 0, MidpointRounding.AwayFromZero);
+                correct_height = (int)Math.Round(height * w_rat, 0, MidpointRounding.AwayFromZero);
             }
             else
             {
-                correct_width = (int)Math.Round((double)width * h_rat, 0, MidpointRounding.AwayFromZero);
-                correct_height = (int)Math.Round((double)height * h_rat, 0, MidpointRounding.AwayFromZero);
+                correct_width = (int)Math.Round(width * h_rat, 0, MidpointRounding.AwayFromZero);
+                correct_height = (int)Math.Round(height * h_rat, 0, MidpointRounding.AwayFromZero);
             }
         }
     }
