@@ -168,9 +168,7 @@ namespace SelbeZa {
 
 			using (SafeFileHandle safeHandle = Open(drive, false)) {
 
-				bool result = IOControl.IOCtl(safeHandle.DangerousGetHandle(), IOControl.IOCTL_STORAGE_CHECK_VERIFY);
-
-				return result;
+				return IOControl.IOCtl(safeHandle.DangerousGetHandle(), IOControl.IOCTL_STORAGE_CHECK_VERIFY);
 			}
 		}
 

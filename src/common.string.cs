@@ -684,9 +684,8 @@ namespace SelbeZa {
             // locale. Under a double-byte code page, "aあ" counts 1 + 2 = 3 units.
             enc = Encoding.Default;
 
-            var tmp_str = str;
-            for (int i = 0; i < tmp_str.Length; i++) {
-                if (isZenkaku(tmp_str[i], enc)) {
+            for (int i = 0; i < str.Length; i++) {
+                if (isZenkaku(str[i], enc)) {
                     ret += 2;
                 } else {
                     ret += 1;

@@ -65,28 +65,28 @@ namespace SelbeZa
         /// </summary>
         public static string ReceiveString(Message m)
         {
-            string _tmp = null;
+            string str = null;
             // Any failure, such as a missing or malformed payload or cbData beyond the string
             // length, yields null rather than an exception, so callers must check for null.
             try
             {
-                COPYDATASTRUCT _ss = (COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT));
-                _tmp = _ss.lpData;
+                COPYDATASTRUCT cds = (COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT));
+                str = cds.lpData;
                 // cbData is a byte count and each UTF-16 char is two bytes, so 20 bytes keeps the
                 // first 10 characters; this drops anything the marshalled string carries past the
                 // sent length.
-                _tmp = _tmp.Substring(0, _ss.cbData / 2);
+                str = str.Substring(0, cds.cbData / 2);
             }
             catch
             {
-                _tmp = null;
+                str = null;
             }
-            return (_tmp);
+            return str;
         }
         public static int SendString(IntPtr targetWindowHandle, string str)
         {
             COPYDATASTRUCT cds;
-            cds.dwData = (IntPtr)0;
+            cds.dwData = IntPtr.Zero;
             cds.lpData = str;
             // Byte count for UTF-16 with no terminator counted; the receiver halves it back to a
             // character count, e.g. "abc" sends 6.
