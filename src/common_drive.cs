@@ -673,24 +673,20 @@ namespace SelbeZa
 
                 foreach ( ManagementObject queryObj in searcher.Get() )
                 {
-                    _ = (string)queryObj.GetPropertyValue("DeviceID");
-
                     string interface_name = queryObj[ "InterfaceType" ].ToString();
 
-
-                    ManagementObject diskObj = (ManagementObject)queryObj;
                     // The DeviceID values contain backslashes, and they are put into the WQL text
                     // unchanged.
                     foreach ( ManagementObject mo in
-                        new ManagementObjectSearcher( "ASSOCIATORS OF {Win32_DiskDrive.DeviceID='" + diskObj.Properties[ "DeviceID" ].Value?.ToString() + "'} WHERE AssocClass = Win32_DiskDriveToDiskPartition" ).Get() )
+                        new ManagementObjectSearcher( "ASSOCIATORS OF {Win32_DiskDrive.DeviceID='" + queryObj.Properties[ "DeviceID" ].Value?.ToString() + "'} WHERE AssocClass = Win32_DiskDriveToDiskPartition" ).Get() )
                     {
-                        foreach ( ManagementObject queryObj1 in
+                        foreach ( ManagementObject logicalDiskObj in
                             new ManagementObjectSearcher(
                                 "ASSOCIATORS OF {Win32_DiskPartition.DeviceID='" + mo[ "DeviceID" ]?.ToString() + "'} WHERE " +
                                 "AssocClass = Win32_LogicalDiskToPartition" ).Get() )
                         {
                             // 論理ディスクのドライブ文字と比較する
-                            string other_drive_letter = (string)queryObj1[ "Name" ];
+                            string other_drive_letter = (string)logicalDiskObj[ "Name" ];
                             if ( common_path.path_equals( drive_letter, other_drive_letter ) )
                             {
                                 return interface_name;
@@ -988,7 +984,7 @@ namespace SelbeZa
                     // This counts how many earlier links in a row share the same partition. It
                     // depends on WMI returning links for the same partition next to each other.
                     int pre_partition_no_link_num = 0;
-                    string pre_partition_id_two = string.Empty;
+                    string pre_partition_id = string.Empty;
 
                     drive_id = ( string ) drv_obj.GetPropertyValue( "DeviceID" );
 
@@ -1000,13 +996,13 @@ namespace SelbeZa
                         string antecedent = (string)obj_inst[ "Antecedent" ];
 
                         // リンクしている番号を数える
-                        if ( antecedent == pre_partition_id_two ) // 前のものと同じパーティションの場合は、リンク数を数える
+                        if ( antecedent == pre_partition_id ) // 前のものと同じパーティションの場合は、リンク数を数える
                         {
                             pre_partition_no_link_num++;
                         }
                         else
                         {
-                            pre_partition_id_two = antecedent;
+                            pre_partition_id = antecedent;
                             pre_partition_no_link_num = 0; // 最初の１つ目
                         }
 
@@ -1027,25 +1023,25 @@ namespace SelbeZa
                     // パーティション番号の取得
                     using ( ManagementObject obj_dep = new ManagementObject( partition_id ) )
                     {
-                        string partition_letter = ( string ) obj_dep.GetPropertyValue( "DeviceID" );
+                        string partition_device_id = ( string ) obj_dep.GetPropertyValue( "DeviceID" );
 
-                        if ( !string.IsNullOrEmpty( partition_letter ) )
+                        if ( !string.IsNullOrEmpty( partition_device_id ) )
                         {
-                            string prime_drive_letter = "Partition #";
+                            string partition_prefix = "Partition #";
                             int index;
-                            if ( -1 != ( index = partition_letter.LastIndexOf( prime_drive_letter ) ) )
+                            if ( -1 != ( index = partition_device_id.LastIndexOf( partition_prefix ) ) )
                             {
-                                int temp = -1;
-                                // temp receives the number after "Partition #". The suffix is used
-                                // when this is the first logical disk on the partition, or when
-                                // the number is not zero.
-                                if ( 0 < common.int_str_judge( partition_letter.Substring( index + prime_drive_letter.Length ), ref temp ) )
+                                int partition_num = -1;
+                                // partition_num receives the number after "Partition #". The
+                                // suffix is used when this is the first logical disk on the
+                                // partition, or when the number is not zero.
+                                if ( 0 < common.int_str_judge( partition_device_id.Substring( index + partition_prefix.Length ), ref partition_num ) )
                                 {
-                                    if ( pre_partition_no_link_num == 0 || temp != 0 )
+                                    if ( pre_partition_no_link_num == 0 || partition_num != 0 )
                                     {
                                         // The "- 1" keeps the "#". For example, "Disk #1,
                                         // Partition #2" gives "#2".
-                                        partition_no = partition_letter.Substring( index + prime_drive_letter.Length - 1/* # 0など */ );
+                                        partition_no = partition_device_id.Substring( index + partition_prefix.Length - 1/* # 0など */ );
                                     }
                                 }
                             }
@@ -1595,10 +1591,10 @@ namespace SelbeZa
             {
                 // Tries windir, then SystemRoot, then SystemDrive. A missing variable gives null,
                 // and the catch then moves on to the next one.
-                string temp = Environment.GetEnvironmentVariable( "windir" );
-                if ( temp.Length >= 2 ) // 2文字未満を防ぐ
+                string windir = Environment.GetEnvironmentVariable( "windir" );
+                if ( windir.Length >= 2 ) // 2文字未満を防ぐ
                 {
-                    return temp.Substring( 0, 2 );
+                    return windir.Substring( 0, 2 );
                 }
             }
             catch
@@ -1606,10 +1602,10 @@ namespace SelbeZa
             }
             try
             {
-                string temp1 = Environment.GetEnvironmentVariable( "SystemRoot" );
-                if ( temp1.Length >= 2 ) // 2文字未満を防ぐ
+                string system_root = Environment.GetEnvironmentVariable( "SystemRoot" );
+                if ( system_root.Length >= 2 ) // 2文字未満を防ぐ
                 {
-                    return temp1.Substring( 0, 2 );
+                    return system_root.Substring( 0, 2 );
                 }
             }
             catch
