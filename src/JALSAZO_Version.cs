@@ -824,8 +824,8 @@ namespace SelbeZa
                 {
                     try
                     {
-                        System.Uri dl_pass = new Uri(download_url + tool_name + "/" + filename);
-                        downloadClient.DownloadFile(dl_pass, disp_path);
+                        System.Uri dl_uri = new Uri(download_url + tool_name + "/" + filename);
+                        downloadClient.DownloadFile(dl_uri, disp_path);
                         MessageBox.Show("ダウンロード完了", "ダウンロード", MessageBoxButtons.OK);
                     }
                     catch
@@ -872,21 +872,21 @@ namespace SelbeZa
             Update_Data read_data = null;
 
             bool name_read = true;
-            string pass = version_text;
-            while (!string.IsNullOrEmpty(pass))
+            string rest_text = version_text;
+            while (!string.IsNullOrEmpty(rest_text))
             {
                 string param;
-                string writer;
-                int id;
-                if (-1 != (id = pass.IndexOf("\n")))
+                string value;
+                int index;
+                if (-1 != (index = rest_text.IndexOf("\n")))
                 {
-                    param = pass.Substring(0, id);
-                    pass = pass.Substring(id + 1);
+                    param = rest_text.Substring(0, index);
+                    rest_text = rest_text.Substring(index + 1);
                 }
                 else
                 {
-                    param = pass;
-                    pass = string.Empty;
+                    param = rest_text;
+                    rest_text = string.Empty;
                 }
 
                 if(param == string.Empty)
@@ -894,17 +894,17 @@ namespace SelbeZa
                     continue;
                 }
 
-                if (-1 != (id = param.ToLower().IndexOf("version:")))
+                if (-1 != (index = param.ToLower().IndexOf("version:")))
                 {
-                    writer = get_data_param(param);
-                    if (string.IsNullOrEmpty(writer))
+                    value = get_data_param(param);
+                    if (string.IsNullOrEmpty(value))
                     {
                         MessageBox.Show("バージョン情報の解析に失敗：" + param);
                         continue;
                     }
                     try
                     {
-                        float ver = get_version_float(writer);
+                        float ver = get_version_float(value);
 
                         if (read_data != null)
                         {
@@ -930,8 +930,8 @@ namespace SelbeZa
                         {
                             read_data = new Update_Data();
                         }
-                            read_data.version = ver;
-                        read_data.version_str = writer;
+                        read_data.version = ver;
+                        read_data.version_str = value;
                     }
                     catch(Exception ex)
                     {
@@ -939,17 +939,17 @@ namespace SelbeZa
                         continue;
                     }
                 }
-                else if (-1 != (id = param.ToLower().IndexOf("file:")))
+                else if (-1 != (index = param.ToLower().IndexOf("file:")))
                 {
-                    writer = get_data_param(param);
+                    value = get_data_param(param);
                     if (read_data != null)
                     {
-                        if (string.IsNullOrEmpty(writer))
+                        if (string.IsNullOrEmpty(value))
                         {
                             MessageBox.Show("バージョン情報の解析に失敗：" + param);
                             continue;
                         }
-                        read_data.file_name = writer;
+                        read_data.file_name = value;
                     }
                     else
                     {
@@ -957,17 +957,17 @@ namespace SelbeZa
                         continue;
                     }
                 }
-                else if (-1 != (id = param.ToLower().IndexOf("info:")))
+                else if (-1 != (index = param.ToLower().IndexOf("info:")))
                 {
-                    writer = get_data_param(param);
+                    value = get_data_param(param);
                     if (read_data != null)
                     {
-                        if (string.IsNullOrEmpty(writer))
+                        if (string.IsNullOrEmpty(value))
                         {
                             MessageBox.Show("バージョン情報の解析に失敗：" + param);
                             continue;
                         }
-                        read_data.info_str = writer;
+                        read_data.info_str = value;
                     }
                     else
                     {
@@ -979,8 +979,8 @@ namespace SelbeZa
                 else if(name_read)
                 {
                     name_read = false;
-                    writer = get_data_param(param);
-                    if(string.IsNullOrEmpty(writer))
+                    value = get_data_param(param);
+                    if(string.IsNullOrEmpty(value))
                     {
                         MessageBox.Show("バージョン情報の解析に失敗：" + param);
                         continue;
@@ -992,11 +992,11 @@ namespace SelbeZa
                     }
                     try
                     {
-                        float ver = get_version_float(writer);
+                        float ver = get_version_float(value);
 
                         read_data = new Update_Data();
-                            read_data.version = ver;
-                        read_data.version_str = writer;
+                        read_data.version = ver;
+                        read_data.version_str = value;
                         read_data.file_name = tool_name + "_NewVer.zip";
                     }
                     catch
@@ -1062,10 +1062,10 @@ namespace SelbeZa
         private string get_data_param(string str)
         {
             string ret = string.Empty;
-            int id;
-            if (-1 != (id = str.IndexOf(":")))
+            int index;
+            if (-1 != (index = str.IndexOf(":")))
             {
-                ret = str.Substring(id + 1);
+                ret = str.Substring(index + 1);
             }
             else
             {
@@ -1077,11 +1077,10 @@ namespace SelbeZa
 
         private float get_version_float(string str)
         {
-            char[] chk_num = { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9' };
             float ver = 0;
             try
             {
-                ver = float.Parse(str.Substring(str.IndexOfAny(chk_num)));
+                ver = float.Parse(str.Substring(str.IndexOfAny(common.numerical_str)));
             }
             catch
             {
@@ -1097,7 +1096,6 @@ namespace SelbeZa
 
         private void linkLabel92_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            linkLabel92.LinkVisited = true;
             linkLabel92.LinkVisited = true;
             Process.Start(mail_url);
         }
