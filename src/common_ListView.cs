@@ -199,7 +199,7 @@ namespace SelbeZa
         {
             bool ret = false;
 
-            int tmp = -1;
+            int del_index = -1;
             bool loop_cont;
             // Remove one selected item per pass and restart the scan, rather than keep enumerating
             // SelectedItems after it has changed.
@@ -208,9 +208,9 @@ namespace SelbeZa
                 loop_cont = false;
                 foreach (ListViewItem item in l_view.SelectedItems) // 削除用ボタンで一つずつ消すだけなので foreach文で十分かと
                 {
-                    // tmp ends as the index the last removed item had at the moment it was
+                    // del_index ends as the index the last removed item had at the moment it was
                     // removed.
-                    tmp = item.Index;
+                    del_index = item.Index;
                     l_view.Items.Remove(item);
                     ret = true;
                     loop_cont = true;
@@ -219,15 +219,15 @@ namespace SelbeZa
             } while (loop_cont);
             
             // 選択状態にする場合
-            if (select_flg && tmp != -1 && l_view.Items.Count > 0)
+            if (select_flg && del_index != -1 && l_view.Items.Count > 0)
             {
                 // Clamp to the new last row: with 5 items, deleting index 4 leaves 4 items, so
                 // index 3 is selected.
-                if (tmp >= l_view.Items.Count)
+                if (del_index >= l_view.Items.Count)
                 {
-                    tmp = l_view.Items.Count - 1;
+                    del_index = l_view.Items.Count - 1;
                 }
-                l_view.Items[tmp].Selected = true;
+                l_view.Items[del_index].Selected = true;
             }
 
             return ret;
